@@ -25,7 +25,7 @@ public class SFCakePrizeTemplate : MonoBehaviour {
         _prize = prize;
         SFItem itemInfo = SFShopManager.GetInstance().GetItem(prize.PrizeItem);
         SFUnlockableItem unlockable = SFShopManager.GetInstance().UnlockableItems.FirstOrDefault(x => {
-            return x.UnlockableType == SFUnlockableType.Skin && x.UnlocksWithItemType == itemInfo.Type;
+            return x.UnlockableType == SFUnlockableItemType.Skin && x.UnlocksWithItemType == itemInfo.Type;
         });
         // Hidden until Appear fades it in. Resetting _isSkin lets a reused tile switch back to a
         // sprite.

@@ -70,7 +70,7 @@ public class SFMusicPlayer : MonoBehaviour
         music_time = Audio.timeSamples;
     }
 
-    private void AudioFix()
+    public void AudioFix()
     {
         music_time = Audio.timeSamples;
         AudioConfiguration config = AudioSettings.GetConfiguration();

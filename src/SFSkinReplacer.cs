@@ -6,6 +6,9 @@ public class SFSkinReplacer : MonoBehaviour
 {
     public Material CatMain;
     public Material CatExtras;
+    public SFItemType Item;
+    public GameObject GirlReplacerPrefab;
+    public GameObject BoyReplacerPrefab;
     private List<Renderer> _catRenderers = new List<Renderer>();
     private List<Renderer> _extrasRenderers = new List<Renderer>();
 
@@ -19,7 +22,7 @@ public class SFSkinReplacer : MonoBehaviour
     public void ReplaceSkin()
     {
         // Uses the first activated skin item; with none activated the materials stay as they are.
-        SFUnlockableItem curAct = SFShopManager.GetInstance().UnlockableItems.FirstOrDefault(x => x.UnlockableType == UnlockableType.Skin && x.Activated);
+        SFUnlockableItem curAct = SFShopManager.GetInstance().UnlockableItems.FirstOrDefault(x => x.UnlockableType == SFUnlockableItemType.Skin && x.Activated);
 
         if (curAct == null)
         {

@@ -13,7 +13,7 @@ public class SFStartScreen : MonoBehaviour
     /// </summary>
     public static bool GoToShop = false;
 
-    public SFShopScreen ShopScreen;
+    public SFBuyDialog ShopScreen;
     public SFSkinsScreen SkinsScreen;
     public SFOptionsDialog OptionsDialog;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using EasyMobile;
 
 /// <summary>
 /// Progress is stored in PlayerPrefs under keys built from world and level names, so renaming

@@ -8,8 +8,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
-using EasyMobile;
-using KochavaTracker.MiniJSON;
 
 /// <summary>
 /// One tile per world. A click opens the buy dialog for a locked world, or fades into the world's

@@ -1,0 +1,7 @@
+public enum SFCatState
+{
+    Grabbed,
+    Pulled,
+    Released,
+    Idle
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SFOptionsDialog : MonoBehaviour
+{
+    public void Show()
+    {
+        SFAudioHelper.GetInstance().SfxAudioSource.PlayOneShot(SFAudioHelper.GetInstance().ShowWindowSound);
+        StartCoroutine(SFAnimUtils.ShowWindow(transform, true));
+    }
+
+    public void OnCloseButtonClicked()
+    {
+        StartCoroutine(SFAnimUtils.CloseWindow(transform, 1f, true));
+    }
+}

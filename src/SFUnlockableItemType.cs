@@ -1,0 +1,5 @@
+public enum SFUnlockableItemType
+{
+    Skin,
+    Trail
+}
