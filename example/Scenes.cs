@@ -15,10 +15,10 @@ public static partial class Scenes
         Host.RegisterScene("logo", Logo);
         Host.RegisterScene("main", MainScene);
         Host.RegisterScene("Intro", Intro);
-        RegisterMore();
+        RegisterWorlds();
+        RegisterLevels();
+        RegisterCakeGame();
     }
-
-    static partial void RegisterMore();
 
     static Camera MainCamera(float z = -10, bool orthographic = false)
     {
@@ -82,12 +82,13 @@ public static partial class Scenes
         MainCamera();
         var canvas = MakeCanvas("MainMenu");
         var start = canvas.gameObject.Add<SFStartScreen>();
-        SelfBtn("PlayButton", canvas, start, "OnPlayButtonClicked");
-        SelfBtn("ShopButton", canvas, start, "OnShopButtonClicked");
-        SelfBtn("SkinsButton", canvas, start, "OnSkinButtonClicked");
-        SelfBtn("OptionsButton", canvas, start, "OnOptionsButtonClicked");
-        SelfBtn("LotteryButton", canvas, start, "OnLotteryButtonClicked");
+        Label("PlayLabel", SelfBtn("PlayButton", canvas, start, "OnPlayButtonClicked").transform, "Play");
+        Label("ShopLabel", SelfBtn("ShopButton", canvas, start, "OnShopButtonClicked").transform, "Shop");
+        Label("SkinsLabel", SelfBtn("SkinsButton", canvas, start, "OnSkinButtonClicked").transform, "Skins and trails");
+        Label("OptionsLabel", SelfBtn("OptionsButton", canvas, start, "OnOptionsButtonClicked").transform, "Options");
+        Label("LotteryLabel", SelfBtn("LotteryButton", canvas, start, "OnLotteryButtonClicked").transform, "Cake game");
         start.AchievementsButton = Btn("AchievementsButton", canvas, start, "OnAchievementsButtonClicked");
+        Label("AchievementsLabel", start.AchievementsButton.transform, "Achievements");
         start.AchievementsButton.interactable = false;
         Counter("CrystalCounter", canvas, SFItemType.Crystals);
         Counter("TokenCounter", canvas, SFItemType.Tokens);
