@@ -24,6 +24,8 @@ public class SFLevelLoader : MonoBehaviour
 
     public void LoadLevel(string levelName)
     {
+        // A level may be left with time stopped; the new scene starts at normal time.
+        Time.timeScale = 1;
         StartCoroutine(Load(levelName));
     }
 
@@ -38,8 +40,6 @@ public class SFLevelLoader : MonoBehaviour
             yield return null;
         }
         ProgressBar.SetProgress(1000);
-        // A level may have been left with time stopped; the new scene starts at normal time.
-        Time.timeScale = 1;
         ProgressBar.gameObject.SetActive(false);
     }
 }

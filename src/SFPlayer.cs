@@ -188,7 +188,7 @@ public class SFPlayer : MonoBehaviour
 
     void OnConsumableActivated(SFItemType ItemType, bool activated)
     {
-        if (ItemType == SFItemType.Emote)
+        if (ItemType == SFItemType.Trajectory)
         {
             _trajectoryEnabled = activated;
         }

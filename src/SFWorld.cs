@@ -69,7 +69,7 @@ public class SFWorld
 			bool perfectWorld = true;
 			for(int i=0;i<Levels.Length;i++)
 			{
-				if(GetLevelStars(i) != 2)
+				if((i == index ? stars : GetLevelStars(i)) != 3)
 					perfectWorld = false;
 			}
 

@@ -72,7 +72,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] readonly HashSet<string> triggers = new HashSet<string>();
         [NonSerialized] readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         Dictionary<string, Func<Animator, IEnumerator>> clips = new Dictionary<string, Func<Animator, IEnumerator>>();

@@ -383,6 +383,10 @@ namespace UnityEngine
                     var l = (IList)Activator.CreateInstance(v.GetType());
                     foreach (var e in list) l.Add(CloneValue(e, map));
                     return l;
+                case IDictionary dict when v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>):
+                    var d = (IDictionary)Activator.CreateInstance(v.GetType());
+                    foreach (DictionaryEntry e in dict) d[e.Key] = CloneValue(e.Value, map);
+                    return d;
             }
             var type = v.GetType();
             if (type.IsValueType || !type.IsSerializable || type.Assembly == typeof(object).Assembly) return v;
