@@ -82,7 +82,9 @@ public static partial class Scenes
         MainCamera();
         var canvas = MakeCanvas("MainMenu");
         var start = canvas.gameObject.Add<SFStartScreen>();
-        Label("PlayLabel", SelfBtn("PlayButton", canvas, start, "OnPlayButtonClicked").transform, "Play");
+        var play = SelfBtn("PlayButton", canvas, start, "OnPlayButtonClicked");
+        Label("PlayLabel", play.transform, "Play");
+        play.gameObject.Add<SFUIAnim>(a => { a.HoverAnim = true; a.HoverAmount = 10; });
         Label("ShopLabel", SelfBtn("ShopButton", canvas, start, "OnShopButtonClicked").transform, "Shop");
         Label("SkinsLabel", SelfBtn("SkinsButton", canvas, start, "OnSkinButtonClicked").transform, "Skins and trails");
         Label("OptionsLabel", SelfBtn("OptionsButton", canvas, start, "OnOptionsButtonClicked").transform, "Options");

@@ -108,6 +108,7 @@ public class SFUIAnim : MonoBehaviour
 		{
 			float hover = Mathf.Sin(Speed * Time.realtimeSinceStartup) * HoverAmount;
 			yield return null;
+			transform.position = _startPos + new Vector3(0f, hover, 0f);
 		}
 	}
 }

@@ -1,0 +1,119 @@
+using System.Reflection;
+using LocalizationEditor;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class ServiceTests : GameTest
+{
+    public ServiceTests() => Run("wait 3");
+
+    [Fact]
+    public void TheShopShowsThePacksAndARefusedPurchaseUnblocksTheMenu()
+    {
+        Run("click ShopButton", "wait 1");
+        var shown = Show();
+        foreach (var s in new[] { "Pack1: 200", "Pack2: 700", "Pack3: 1300", "Price1: 0.99$", "Price2: 2.99$", "Price3: 4.99$" })
+            Assert.Contains(s, shown);
+        Run("click BuyPack1", "wait 1");
+        Assert.True(Logged("failure reason=PaymentDeclined"));
+        Assert.False(Shop.Fader.activeSelf);
+        Assert.Equal(0, Shop.GetItem(SFItemType.Crystals).Quantity);
+        Assert.False(PlayerPrefs.HasKey("HasBought"));
+        Assert.False(Find("Shop"));
+    }
+
+    [Fact]
+    public void APaidPurchaseAddsItsPackCountedUpAndReportsIt()
+    {
+        int total = 0;
+        foreach (var (pack, amount) in new[] { (1, 200), (2, 700), (3, 1300) })
+        {
+            UnityPurchasing.PayNextPurchase();
+            Run("click ShopButton", "wait 1", "click BuyPack" + pack, "wait 0.2");
+            int counted = int.Parse(Find<UnityEngine.UI.Text>("CrystalCount").text);
+            Assert.InRange(counted, total + 1, total + amount - 1);
+            Run("wait 1");
+            total += amount;
+            Assert.Contains("CrystalCount: " + total, Show());
+            Assert.True(Logged("AppMetrica: event Purchase" + pack));
+            Assert.False(Shop.Fader.activeSelf);
+        }
+        Assert.True(Logged("AppMetrica: event PurchaseAny"));
+        Assert.Equal(1, Pref("HasBought"));
+    }
+
+    [Fact]
+    public void TheShopShowsTheStoresPriceAndKeepsIt()
+    {
+        var store = (IStoreController)typeof(SFIAPManager).GetField("_storeController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SFIAPManager.Instance);
+        typeof(ProductMetadata).GetProperty("localizedPriceString").SetValue(store.products.WithID(SFIAPManager.CrystalsProduct2).metadata, "2,49 €");
+        Run("click ShopButton", "wait 1");
+        Assert.Contains("Price2: 2,49 €", Show());
+        Assert.Contains("Price1: 0.99$", Show());
+        Assert.Equal("2,49 €", PlayerPrefs.GetString("price" + SFIAPManager.CrystalsProduct2));
+    }
+
+    [Fact]
+    public void PurchasesAreRestoredOnApplePlatformsOnly()
+    {
+        SFIAPManager.Instance.RestorePurchases();
+        Assert.True(Logged("RestorePurchases FAIL. Not supported on this platform. Current = Android"));
+        Host.Platform = RuntimePlatform.IPhonePlayer;
+        SFIAPManager.Instance.RestorePurchases();
+        Assert.True(Logged("RestorePurchases continuing: True"));
+    }
+
+    [Fact]
+    public void AchievementsAreCountedAndTheButtonOpensThePageOnceSignedIn()
+    {
+        Assert.True(Logged("AppMetrica: event OpenedGame"));
+        Assert.True(Find<UnityEngine.UI.Button>("AchievementsButton").interactable);
+        Run("click AchievementsButton");
+        Assert.True(Logged("Social: achievements page"));
+        SFPlatformAchievementsManager.GetInstance().IncrementAchievement("catapult");
+        SFPlatformAchievementsManager.GetInstance().IncrementAchievement("catapult");
+        Assert.Equal(2, Pref("achievement_catapult"));
+        Assert.True(Logged("Social: progress catapult = 2"));
+    }
+
+    [Fact]
+    public void ThePromotionPageOpensALinkOrClosesAndCallsBackOnce()
+    {
+        var rotator = SFAdRotator.GetInstance();
+        Assert.False(rotator.CanShowAd());
+        int closed = 0;
+        rotator.OnAdRotatorClosed = () => closed++;
+        rotator.ShowAction();
+        var view = Object.FindObjectOfType<UniWebView>();
+        Assert.True(view.Visible);
+        Assert.EndsWith("adrot.html", view.currentUrl);
+        view.Navigate("https://example.com/app?id=x");
+        Assert.True(Logged("OpenURL https://example.com/app?id=x"));
+        Assert.False(view.Visible);
+        Assert.Equal(1, closed);
+        view.Navigate("uniwebview://onclose");
+        Assert.Equal(1, closed);
+        rotator.OnAdRotatorClosed = () => closed++;
+        rotator.ShowAction();
+        Assert.True(view.Visible);
+        view.Navigate("uniwebview://onclose");
+        Assert.False(view.Visible);
+        Assert.Equal(2, closed);
+    }
+
+    [Fact]
+    public void EveryKeyHasATextAndCulturesAreKnown()
+    {
+        foreach (var f in typeof(LEKeys).GetFields())
+        {
+            var key = (string)f.GetValue(null);
+            Assert.NotEqual(key, LEManager.GetLocString(key));
+        }
+        Run("key Escape");
+        Assert.Contains("Message: Do you want to quit?", Show());
+        Assert.True(LECultureFactory.Get("ur").IsRightToLeft);
+        Assert.False(LECultureFactory.Get("fr").IsRightToLeft);
+        Assert.Null(LECultureFactory.Get("not a culture"));
+    }
+}
