@@ -154,7 +154,7 @@ public static partial class Scenes
     /// <summary>A cart on the ledge, with a speed change that binds the cat, one that frees it, and an elevator.</summary>
     static void Cart()
     {
-        var cart = Go("Cart", null, -12, -5).Add<SFCart>();
+        var cart = Go("Cart", null, -10, -5).Add<SFCart>();
         cart.gameObject.Add<BoxCollider2D>(b => b.size = new Vector2(3, 1));
         cart.gameObject.Add<BoxCollider2D>(b => { b.size = new Vector2(3, 2); b.isTrigger = true; });
         cart.Rig = cart.gameObject.Add<Rigidbody2D>(r => { r.mass = 20; r.constraints = RigidbodyConstraints2D.FreezePositionX; });

@@ -5,7 +5,7 @@ public class SFOptionsDialog : MonoBehaviour
     public void Show()
     {
         SFAudioHelper.GetInstance().SfxAudioSource.PlayOneShot(SFAudioHelper.GetInstance().ShowWindowSound);
-        StartCoroutine(SFAnimUtils.ShowWindow(transform, true));
+        SFAnimUtils.GetInstance().StartCoroutine(SFAnimUtils.ShowWindow(transform, true));
     }
 
     public void OnCloseButtonClicked()

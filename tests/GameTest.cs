@@ -20,7 +20,11 @@ public abstract class GameTest : IDisposable
         Commands.Start();
     }
 
-    public void Dispose() => Assert.Empty(Host.Exceptions);
+    public void Dispose()
+    {
+        Assert.Empty(Host.Exceptions);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Error: Coroutine") || l.Contains("has no receiver"));
+    }
 
     protected static void Run(params string[] lines)
     {

@@ -2,7 +2,7 @@
 // under gravity, drag, forces and torque; a spring joint pulls its body toward the connected body;
 // a fixed joint carries the connected body along; circle and box colliders (axis aligned) raise
 // trigger and collision messages on both sides. A solid collider without a body is ground: a body's
-// solid collider is pushed out of it and stops moving into it. The 3D types are held only so the
+// solid collider is pushed out of it, stops moving into it and slows by friction. The 3D types are held only so the
 // scripts can refer to them.
 using System;
 using System.Collections.Generic;
@@ -256,7 +256,11 @@ namespace UnityEngine
             var body = c.attachedRigidbody;
             body.position += normal * depth;
             float into = Vector2.Dot(body.velocity, normal);
-            if (into < 0) body.velocity -= normal * into;
+            if (into >= 0) return;
+            body.velocity -= normal * into;
+            // Friction takes up to 0.4 of the stopped speed off the sliding speed.
+            var slide = body.velocity - normal * Vector2.Dot(body.velocity, normal);
+            body.velocity -= slide.normalized * Mathf.Min(slide.magnitude, -0.4f * into);
         }
 
         static bool Overlap(Collider2D a, Collider2D c)

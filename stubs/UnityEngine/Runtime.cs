@@ -144,9 +144,13 @@ namespace UnityEngine
                 var batch = pendingStarts.ToArray();
                 pendingStarts.Clear();
                 foreach (var b in batch)
-                    if (!b.destroyed && b.isOn && !b.started) { b.started = true; Call(b, "Start"); }
+                    if (!b.destroyed && b.isOn && !b.started && !Dying(b)) { b.started = true; Call(b, "Start"); }
             }
         }
+
+        /// <summary>An object destroyed before its first frame gets no Start.</summary>
+        static bool Dying(Behaviour b) =>
+            pendingDestroys.Any(d => d.time <= Time.time && (d.obj == (Object)b || d.obj == (Object)b.gameObject));
 
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(Behaviour owner, IEnumerator routine)
