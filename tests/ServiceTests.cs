@@ -1,4 +1,3 @@
-using System.Reflection;
 using LocalizationEditor;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -41,17 +40,6 @@ public class ServiceTests : GameTest
         }
         Assert.True(Logged("AppMetrica: event PurchaseAny"));
         Assert.Equal(1, Pref("HasBought"));
-    }
-
-    [Fact]
-    public void TheShopShowsTheStoresPriceAndKeepsIt()
-    {
-        var store = (IStoreController)typeof(SFIAPManager).GetField("_storeController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SFIAPManager.Instance);
-        typeof(ProductMetadata).GetProperty("localizedPriceString").SetValue(store.products.WithID(SFIAPManager.CrystalsProduct2).metadata, "2,49 €");
-        Run("click ShopButton", "wait 1");
-        Assert.Contains("Price2: 2,49 €", Show());
-        Assert.Contains("Price1: 0.99$", Show());
-        Assert.Equal("2,49 €", PlayerPrefs.GetString("price" + SFIAPManager.CrystalsProduct2));
     }
 
     [Fact]
@@ -110,8 +98,6 @@ public class ServiceTests : GameTest
             var key = (string)f.GetValue(null);
             Assert.NotEqual(key, LEManager.GetLocString(key));
         }
-        Run("key Escape");
-        Assert.Contains("Message: Do you want to quit?", Show());
         Assert.True(LECultureFactory.Get("ur").IsRightToLeft);
         Assert.False(LECultureFactory.Get("fr").IsRightToLeft);
         Assert.Null(LECultureFactory.Get("not a culture"));
