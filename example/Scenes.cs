@@ -109,7 +109,7 @@ public static partial class Scenes
         Btn("CloseOptionsButton", options.transform, options, "OnCloseButtonClicked");
         options.gameObject.SetActive(false);
         start.OptionsDialog = options;
-        start.Fader = Fader(canvas);
+        start.Fader = Fader(canvas, false);
     }
 
     static SFSkinsScreen Gallery(Transform canvas, SFStartScreen start)
