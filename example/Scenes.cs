@@ -95,6 +95,20 @@ public static partial class Scenes
         Counter("CrystalCounter", canvas, SFItemType.Crystals);
         Counter("TokenCounter", canvas, SFItemType.Tokens);
 
+        start.ShopScreen = ShopDialog(canvas);
+
+        start.SkinsScreen = Gallery(canvas, start);
+        start.SkinsScreen.gameObject.SetActive(false);
+        var options = Ui("Options", canvas, 0, 0, 600, 400).gameObject.Add<SFOptionsDialog>();
+        Btn("CloseOptionsButton", options.transform, options, "OnCloseButtonClicked");
+        options.gameObject.SetActive(false);
+        start.OptionsDialog = options;
+        start.Fader = Fader(canvas, false);
+    }
+
+    /// <summary>The crystal shop: three packs with their prices.</summary>
+    static SFBuyDialog ShopDialog(Transform canvas)
+    {
         var shop = Ui("Shop", canvas, 0, 0, 800, 600).gameObject.Add<SFBuyDialog>();
         shop.Pack1Text = Label("Pack1", shop.transform);
         shop.Pack2Text = Label("Pack2", shop.transform);
@@ -104,14 +118,7 @@ public static partial class Scenes
         shop.Price3Text = Label("Price3", shop.transform);
         for (int i = 0; i < 3; i++) Btn("BuyPack" + (i + 1), shop.transform, shop, "OnBuyPackPressed", i);
         Btn("CloseShopButton", shop.transform, shop, "OnCloseButtonClicked");
-        start.ShopScreen = shop;
-
-        start.SkinsScreen = Gallery(canvas, start);
-        var options = Ui("Options", canvas, 0, 0, 600, 400).gameObject.Add<SFOptionsDialog>();
-        Btn("CloseOptionsButton", options.transform, options, "OnCloseButtonClicked");
-        options.gameObject.SetActive(false);
-        start.OptionsDialog = options;
-        start.Fader = Fader(canvas, false);
+        return shop;
     }
 
     static SFSkinsScreen Gallery(Transform canvas, SFStartScreen start)

@@ -54,17 +54,8 @@ public static partial class Scenes
         confirm.gameObject.SetActive(false);
         panel.ConfirmBuyWorldDialog = confirm;
 
-        var shop = Ui("Shop", canvas, 0, 0, 800, 600).gameObject.Add<SFBuyDialog>();
-        shop.Pack1Text = Label("Pack1", shop.transform);
-        shop.Pack2Text = Label("Pack2", shop.transform);
-        shop.Pack3Text = Label("Pack3", shop.transform);
-        shop.Price1Text = Label("Price1", shop.transform);
-        shop.Price2Text = Label("Price2", shop.transform);
-        shop.Price3Text = Label("Price3", shop.transform);
-        for (int i = 0; i < 3; i++) Btn("BuyPack" + (i + 1), shop.transform, shop, "OnBuyPackPressed", i);
-        Btn("CloseShopButton", shop.transform, shop, "OnCloseButtonClicked");
-        shop.gameObject.SetActive(false);
-        panel.BuyDialog = shop;
+        panel.BuyDialog = ShopDialog(canvas);
+        panel.BuyDialog.gameObject.SetActive(false);
 
         Label("BackLabel", SelfBtn("BackButton", canvas, screen, "OnBackButtonClicked").transform, "Back");
         screen.Fader = panel.Fader = Fader(canvas);

@@ -1,7 +1,8 @@
 // Stand-ins for the rest of the game engine's API that the scripts use (UnityEngine): the Android
 // bridge (a device stand-in answering default values, and a blank object where an object is
 // asked for), WWW (a plain HTTP GET), Social (the platform's game services: sign-in succeeds,
-// reported progress is kept, the achievements page is logged) and the scene manager's namespace.
+// reported progress is kept, the achievements page is logged), Resources (text assets from the
+// Resources folder beside the program) and the scene manager's namespace.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
