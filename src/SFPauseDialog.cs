@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 /// <summary>
 /// The pause dialog, kept across scenes; a later copy destroys itself. Resume runs OnClosedAction;
-/// retry and exit end the level through SFPlayer.Exit.
+/// retry and exit run it too, then end the level through SFPlayer.Exit.
 /// </summary>
 public class SFPauseDialog : MonoBehaviour
 {
@@ -44,13 +44,13 @@ public class SFPauseDialog : MonoBehaviour
 
     public void OnRetryButtonClicked()
     {
-        Close();
+        OnResumeButtonClicked();
         SFPlayer.StaticPlayer.Exit(true);
     }
 
     public void OnExitButtonClicked()
     {
-        Close();
+        OnResumeButtonClicked();
         SFPlayer.StaticPlayer.Exit(false);
     }
 }

@@ -4,7 +4,8 @@ using UnityEngine.Events;
 
 /// <summary>
 /// Offers a revive for watching an interstitial. The answer is true once one has played, false
-/// when the player gives up; without an interstitial to show, the dialog stays open.
+/// when the player gives up; without an interstitial to show, the dialog stays open. While an
+/// answer is pending, a further Show does nothing.
 /// </summary>
 public class SFReviveDialog : MonoBehaviour
 {
@@ -12,6 +13,10 @@ public class SFReviveDialog : MonoBehaviour
 
     public void Show(UnityAction<bool> onAnswer)
     {
+        if (_onAnswer != null)
+        {
+            return;
+        }
         _onAnswer = onAnswer;
         SFAnimUtils.GetInstance().StartCoroutine(SFAnimUtils.ShowWindow(transform, true));
     }

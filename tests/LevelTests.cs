@@ -49,6 +49,10 @@ public class LevelTests : GameTest
     public void FallingOrIdlingOpensTheReviveDialogAndReviveRestoresTheCatAndTheCart()
     {
         Enter(3);
+        Run("drag Player -5 -2.5", "wait 10");
+        Assert.True(Player.transform.position.y < -40);
+        Run("click ReviveButton", "wait 1");
+        Assert.True(Player.transform.position.y > -40);
         Run("drag Player 0 1", "wait 5");
         Assert.True(ReviveOpen);
         Run("click ReviveButton", "wait 3");
@@ -104,6 +108,8 @@ public class LevelTests : GameTest
         Assert.False(player);
         Run("key Escape", "wait 1", "click ExitButton", "wait 3");
         Assert.Equal("world_1", Host.SceneName);
+        Run("wait 1");
+        Assert.Equal(1, music.volume);
     }
 
     [Fact]
