@@ -8,7 +8,14 @@ public class SFAppMetrica
 
     public static SFAppMetrica Instance
     {
-        get { return _instance ?? (_instance = new SFAppMetrica()); }
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new SFAppMetrica();
+            }
+            return _instance;
+        }
     }
 
     public void ReportEvent(string eventName)

@@ -69,6 +69,6 @@ public class SFAudioHelper : MonoBehaviour
 
     public void AudioFix()
     {
-        MusicPlayer.AudioFix();
+        MusicPlayer.SendMessage("AudioFix");
     }
 }

@@ -70,7 +70,7 @@ public class SFMusicPlayer : MonoBehaviour
         music_time = Audio.timeSamples;
     }
 
-    public void AudioFix()
+    private void AudioFix()
     {
         music_time = Audio.timeSamples;
         AudioConfiguration config = AudioSettings.GetConfiguration();

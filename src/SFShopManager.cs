@@ -45,7 +45,12 @@ public class SFShopManager : MonoBehaviour
 
     public SFItem GetItem(SFItemType type)
     {
-        return Items.FirstOrDefault(x => x.Type == type) ?? new SFItem { Type = type };
+        var item = Items.FirstOrDefault(x => x.Type == type);
+        if (item == null)
+        {
+            item = new SFItem { Type = type };
+        }
+        return item;
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ using Xunit;
 public class LevelTests : GameTest
 {
     /// <summary>World 1's level, entered from the world map as a returning player; level 1 goes through the intro.</summary>
-    static void Enter(int level)
+    internal static void Enter(int level)
     {
         PlayerPrefs.SetInt("played_intro", 1);
         for (int i = 1; i < level; i++) PlayerPrefs.SetInt("level_1_" + i + "_finished", 1);

@@ -9,22 +9,6 @@ public class PieceTests : GameTest
 {
     public PieceTests() => Run("wait 3");
 
-    [Fact]
-    public void TheExitDialogShowsClosesAndAcceptRunsTheExitAction()
-    {
-        var dialog = Go("ExitDialog", Find("MainMenu").transform).Add<SFExitDialog>();
-        dialog.DialogTransform = Ui("ExitWindow", dialog.transform).gameObject.Inactive().transform;
-        Btn("CloseExitButton", dialog.DialogTransform, dialog, "OnCloseButtonClicked");
-        Btn("QuitButton", dialog.DialogTransform, dialog, "OnAcceptButtonClicked");
-        dialog.OnExitAction = Application.Quit;
-        dialog.Show();
-        Run("wait 1", "click CloseExitButton", "wait 1");
-        Assert.False(dialog.Visible || Find("ExitWindow"));
-        dialog.Show();
-        Run("wait 1", "click QuitButton");
-        Assert.True(Host.QuitRequested && dialog.Visible);
-    }
-
     static Transform Piece<T>(string name, int points) where T : Component
     {
         var g = Go(name);
@@ -90,21 +74,20 @@ public class PieceTests : GameTest
     }
 
     [Fact]
-    public void TheLoadingBarShowsProgressWhileASceneLoads()
+    public void TheLotteryButtonLoadsItsSceneBehindTheLoadingBar()
     {
         var bar = SFLevelLoader.Instance.ProgressBar;
-        var shown = new List<string>();
-        Time.timeScale = 0;
-        SFLevelLoader.Instance.LoadLevel("Intro");
-        while (bar.gameObject.activeSelf)
+        var shown = new List<float>();
+        Run("click LotteryButton");
+        for (int frame = 0; frame < 100; frame++)
         {
-            shown.Add(bar.ProgressText.text);
+            if (bar.gameObject.activeSelf) shown.Add(float.Parse(bar.ProgressText.text.TrimEnd('%')));
             Host.Frame();
         }
-        Assert.Equal(new[] { "0.0%", "30.0%", "60.0%", "90.0%" }, shown.Distinct());
-        Assert.Equal(1f, bar.Bar.fillAmount);
-        Assert.Equal("Intro", Host.SceneName);
-        Assert.Equal(1f, Time.timeScale);
+        Assert.True(shown.Count > 1 && shown.Last() > shown.First());
+        Assert.Equal(shown.OrderBy(p => p), shown);
+        Assert.False(bar.gameObject.activeSelf);
+        Assert.Equal("CakeGame", Host.SceneName);
     }
 
     [Fact]

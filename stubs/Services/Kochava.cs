@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace KochavaUnity
 {
-    public enum KochavaEventType { Achievement, LevelComplete, Purchase, TutorialComplete, Custom }
+    public enum KochavaEventType { LevelComplete, TutorialComplete }
 
     public class KochavaEvent
     {

@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 
 public struct UniWebViewEdgeInsets
@@ -19,7 +18,6 @@ public class UniWebViewMessage
     public string rawMessage { get; }
     public string scheme { get; }
     public string path { get; }
-    public Dictionary<string, string> args { get; } = new Dictionary<string, string>();
 
     public UniWebViewMessage(string rawMessage)
     {
@@ -29,12 +27,6 @@ public class UniWebViewMessage
         var rest = colon < 0 ? rawMessage : rawMessage.Substring(colon + 3);
         int q = rest.IndexOf('?');
         path = Uri.UnescapeDataString(q < 0 ? rest : rest.Substring(0, q));
-        if (q >= 0)
-            foreach (var pair in rest.Substring(q + 1).Split('&').Where(p => p.Length > 0))
-            {
-                var kv = pair.Split(new[] { '=' }, 2);
-                args[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
-            }
     }
 }
 

@@ -52,13 +52,11 @@ namespace UnityEngine
 
     public struct AudioConfiguration
     {
-        public int sampleRate;
-        public int dspBufferSize;
     }
 
     public static class AudioSettings
     {
-        static AudioConfiguration config = new AudioConfiguration { sampleRate = 44100, dspBufferSize = 1024 };
+        static AudioConfiguration config;
         public static AudioConfiguration GetConfiguration() => config;
         /// <summary>Restarts audio with this configuration: every source stops.</summary>
         public static bool Reset(AudioConfiguration configuration)
@@ -85,8 +83,6 @@ namespace UnityEngine
             if (clips.TryGetValue(name, out var clip) && gameObject.activeInHierarchy) Runtime.StartCoroutine(this, clip(this));
             else triggers.Add(name);
         }
-        public void ResetTrigger(string name) => triggers.Remove(name);
-        public bool IsTriggerSet(string name) => triggers.Contains(name);
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => parameters[name] = value;
@@ -94,7 +90,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
         public void SetLayerWeight(int layer, float weight) => layerWeights[layer] = weight;
-        public float GetLayerWeight(int layer) => layerWeights.TryGetValue(layer, out var w) ? w : layer == 0 ? 1 : 0;
 
         internal override void EngineEnable()
         {

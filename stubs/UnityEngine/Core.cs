@@ -20,13 +20,11 @@ namespace UnityEngine
     }
 
     public enum KeyCode { None, Escape, Space, Return }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
         public int fingerId { get; internal set; }
         public Vector2 position { get; internal set; }
-        public TouchPhase phase { get; internal set; }
     }
 
     public static class Input
@@ -41,10 +39,9 @@ namespace UnityEngine
         public static Vector3 mousePosition => pointerPos;
         public static bool GetMouseButton(int button) => button == 0 && pointer;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static Touch[] touches => pointer || up
-            ? new[] { new Touch { fingerId = 0, position = pointerPos, phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : TouchPhase.Moved } }
+            ? new[] { new Touch { fingerId = 0, position = pointerPos } }
             : new Touch[0];
         public static int touchCount => touches.Length;
 
@@ -132,7 +129,6 @@ namespace UnityEngine
 
         static void Write(string line) { log.Add(line); sink?.Invoke(line); }
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
         public static void LogException(Exception exception) { exceptions.Add(exception); Write("Exception: " + exception); }
         /// <summary>Draws nothing: there is no renderer.</summary>

@@ -12,8 +12,7 @@ namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        public string ClassName { get; }
-        public AndroidJavaObject(string className) { ClassName = className; }
+        public AndroidJavaObject(string className) { }
         static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
         public T Call<T>(string methodName, params object[] args) => Answer<T>();
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
@@ -31,9 +30,7 @@ namespace UnityEngine
         readonly Task<string> request;
         public WWW(string url) { request = new HttpClient { Timeout = TimeSpan.FromSeconds(10) }.GetStringAsync(url); }
         public override bool keepWaiting => !request.IsCompleted;
-        public bool isDone => request.IsCompleted;
         public string error => request.IsFaulted ? request.Exception.GetBaseException().Message : null;
-        public string text => request.IsCompletedSuccessfully ? request.Result : "";
     }
 
     public class LocalUser

@@ -62,9 +62,8 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-        internal Vector2 Center => transform.TransformPoint(offset);
+        internal Vector2 Center => transform.TransformPoint(Vector3.zero);
         internal virtual Vector2 HalfSize => Vector2.zero;
         internal virtual bool Contains(Vector2 p) => false;
         internal virtual Vector2 Closest(Vector2 p) => Center;
@@ -114,8 +113,7 @@ namespace UnityEngine
     public class SpringJoint2D : AnchoredJoint2D
     {
         public float distance = 1f;
-        public float frequency = 2f;
-        public float dampingRatio = 0.5f;
+        const float frequency = 2f, dampingRatio = 0.5f;
 
         internal override void Apply(float dt)
         {
@@ -159,9 +157,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
     }

@@ -63,9 +63,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture?.name ?? "" };
     }
 
     /// <summary>A material: the properties its shader declares, and the values set on them.</summary>
@@ -89,7 +87,6 @@ namespace UnityEngine
 
         public bool HasProperty(string property) => declared.Contains(property);
         public void SetFloat(string property, float value) => values[property] = value;
-        public float GetFloat(string property) => values.TryGetValue(property, out var v) && v is float f ? f : 0;
         public void SetColor(string property, Color value) => values[property] = value;
         public Color GetColor(string property) => values.TryGetValue(property, out var v) && v is Color c ? c : Color.white;
         public void SetTexture(string property, Texture value) => values[property] = value;
@@ -124,14 +121,11 @@ namespace UnityEngine
     }
 
     public class SkinnedMeshRenderer : Renderer { }
-    public class MeshRenderer : Renderer { }
 
     public class LineRenderer : Renderer
     {
         [NonSerialized] Vector3[] positions = new Vector3[0];
-        public int positionCount => positions.Length;
         public void SetPositions(Vector3[] points) => positions = (Vector3[])points.Clone();
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class TrailRenderer : Renderer

@@ -366,7 +366,7 @@ namespace UnityEngine
                 {
                     bool engine = t.Assembly == typeof(Object).Assembly;
                     if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (!engine && !f.IsPublic) continue;
                     if (f.IsInitOnly) continue;
                     f.SetValue(dst, CloneValue(f.GetValue(src), map));
                 }
