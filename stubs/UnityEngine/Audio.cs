@@ -71,8 +71,6 @@ namespace UnityEngine
     {
         public float speed = 1f;
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        [NonSerialized] readonly HashSet<string> triggers = new HashSet<string>();
-        [NonSerialized] readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         Dictionary<string, Func<Animator, IEnumerator>> clips = new Dictionary<string, Func<Animator, IEnumerator>>();
 
         /// <summary>The host's part: what the clip started by this trigger does ("" for the entry clip).</summary>
@@ -81,7 +79,6 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             if (clips.TryGetValue(name, out var clip) && gameObject.activeInHierarchy) Runtime.StartCoroutine(this, clip(this));
-            else triggers.Add(name);
         }
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
@@ -89,7 +86,8 @@ namespace UnityEngine
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public void SetLayerWeight(int layer, float weight) => layerWeights[layer] = weight;
+        /// <summary>Changes nothing: a layer's weight only tells the renderer how to blend.</summary>
+        public void SetLayerWeight(int layer, float weight) { }
 
         internal override void EngineEnable()
         {

@@ -19,7 +19,7 @@ namespace UnityEngine
         internal static void Reset() { time = frameDeltaTime = fixedAccumulator = unscaledDeltaTime = realtimeSinceStartup = 0; timeScale = 1; }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
     public struct Touch
     {
@@ -73,7 +73,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android }
 
     public class AsyncOperation : YieldInstruction
     {

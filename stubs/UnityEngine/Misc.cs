@@ -1,7 +1,7 @@
 // Stand-ins for the rest of the game engine's API that the scripts use (UnityEngine): the Android
 // bridge (a device stand-in answering default values, and a blank object where an object is
 // asked for), WWW (a plain HTTP GET), Social (the platform's game services: sign-in succeeds,
-// reported progress is kept, the achievements page is logged), Resources (text assets from the
+// reported progress and the achievements page are logged), Resources (text assets from the
 // Resources folder beside the program) and the scene manager's namespace.
 using System;
 using System.Collections.Generic;
@@ -35,7 +35,7 @@ namespace UnityEngine
 
     public class LocalUser
     {
-        public bool authenticated { get; internal set; }
+        internal bool authenticated;
         public void Authenticate(Action<bool> callback)
         {
             authenticated = true;
@@ -47,13 +47,11 @@ namespace UnityEngine
     public static class Social
     {
         public static LocalUser localUser { get; private set; } = new LocalUser();
-        static readonly Dictionary<string, double> progress = new Dictionary<string, double>();
 
-        internal static void Reset() { localUser = new LocalUser(); progress.Clear(); }
+        internal static void Reset() => localUser = new LocalUser();
 
         public static void ReportProgress(string achievementID, double value, Action<bool> callback)
         {
-            progress[achievementID] = value;
             Debug.Log("Social: progress " + achievementID + " = " + value);
             callback?.Invoke(localUser.authenticated);
         }

@@ -1,5 +1,5 @@
 // Stand-in for the game engine's object model (UnityEngine): Object, GameObject, Component,
-// Behaviour, MonoBehaviour, coroutines and the serialisation attributes. The lifecycle itself runs
+// Behaviour, MonoBehaviour, coroutines and the inspector attributes. The lifecycle itself runs
 // in Runtime.cs.
 using System;
 using System.Collections;

@@ -11,7 +11,7 @@ using System.Linq;
 namespace UnityEngine
 {
     [Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
+    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1 }
 
     public class Rigidbody2D : Component
     {
@@ -47,8 +47,6 @@ namespace UnityEngine
             force = Vector2.zero;
             torque = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
-            if ((constraints & RigidbodyConstraints2D.FreezeRotation) != 0) angularVelocity = 0;
         }
 
         internal void Move(float dt)
@@ -63,7 +61,7 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-        internal Vector2 Center => transform.TransformPoint(Vector3.zero);
+        internal Vector2 Center => transform.position;
         internal virtual Vector2 HalfSize => Vector2.zero;
         internal virtual bool Contains(Vector2 p) => false;
         internal virtual Vector2 Closest(Vector2 p) => Center;

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
+        const float fieldOfView = 60f;
 
         public static Camera main =>
             Runtime.SceneObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera")
@@ -124,8 +124,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        [NonSerialized] Vector3[] positions = new Vector3[0];
-        public void SetPositions(Vector3[] points) => positions = (Vector3[])points.Clone();
+        /// <summary>Draws nothing: there is no renderer.</summary>
+        public void SetPositions(Vector3[] points) { }
     }
 
     public class TrailRenderer : Renderer
