@@ -18,7 +18,7 @@ public static partial class Scenes
         game.ZonkSound = Clip("zonk", 0.5f);
 
         // A skin or trail prize is its whole unlock quantity (5 in Content): AwardPrizes shows the
-        // unlocked dialog and puts the skin or trail in use whenever its tokens are added.
+        // unlocked dialog and puts the skin or trail in use the first time its tokens are added.
         var prizes = Go("Prizes");
         game.ZonkPrize = Prize(prizes.transform, SFItemType.Zonk, 1, 0);
         game.CakePrizes = new[]

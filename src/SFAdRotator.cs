@@ -91,8 +91,8 @@ public class SFAdRotator: MonoBehaviour {
 						SFDebug.Log ("already resolving url. ignoring click");
 						return;
 					}
-					// The raw message is the clicked URL. A non-empty referrer is appended with
-					// "&", so the URL must already carry a query: "...?id=x" becomes
+					// The raw message is the clicked URL. A non-empty referrer is appended encoded,
+					// with "&" after a query and "?" without one: "...?id=x" becomes
 					// "...?id=x&referrer=abc".
 					string actualUrl = message.rawMessage;
 
@@ -108,9 +108,11 @@ public class SFAdRotator: MonoBehaviour {
 
 							if(String.IsNullOrEmpty(referrer) == false)
 							{
-								actualUrl = actualUrl + "&referrer=" + referrer;
+								actualUrl = actualUrl + (actualUrl.Contains("?") ? "&" : "?") + "referrer=" + Uri.EscapeDataString(referrer);
 							}
+							trackerPrefInstance.Dispose();
 						}
+						currentActivity.Dispose();
 					}
 
 					Application.OpenURL(actualUrl);

@@ -308,9 +308,8 @@ public class SFCakeGame : MonoBehaviour
     }
 
     /// <summary>
-    /// First looks for a prize that unlocks a skin or trail and shows its dialog; showing one
-    /// unlock ends the coroutine, so the second loop that adds the remaining prize amounts runs
-    /// only when no unlock dialog is shown.
+    /// First adds the prizes that unlock a skin or trail and shows the dialog of each one that
+    /// reaches its unlock quantity; the second loop then adds the remaining prize amounts.
     /// </summary>
     public IEnumerator AwardPrizes()
     {
@@ -321,9 +320,10 @@ public class SFCakeGame : MonoBehaviour
             if (p.PrizeItem == SFItemType.Zonk) continue;
 
             var uItem = shopManager.UnlockableItems.FirstOrDefault(delegate(SFUnlockableItem x) { return x.UnlocksWithItemType == p.PrizeItem; });
-            // The unlockable's amount is added here; AddItemAmount's result decides whether an
-            // unlock dialog is shown.
-            if (uItem != null && shopManager.AddItemAmount(uItem.UnlocksWithItemType, p.Quantity))
+            // The unlockable's amount is added here; an unlock dialog is shown when this add
+            // reaches the unlock quantity.
+            bool wasLocked = uItem != null && !uItem.IsUnlocked;
+            if (uItem != null && shopManager.AddItemAmount(uItem.UnlocksWithItemType, p.Quantity) && wasLocked && uItem.IsUnlocked)
             {
                 // Display unlocked
                 int unlockedIndex = -1;
@@ -365,7 +365,7 @@ public class SFCakeGame : MonoBehaviour
                     }
                     yield return new WaitForSeconds(3);
                     StartCoroutine(SFAnimUtils.CloseWindow(SkinUnlockedDialog));
-                    yield break;
+                    continue;
                 }
                 int unlockedTrailIndex = -1;
                 for (int i = 0; i < shopManager.TrailReplacers.Length; i++)
@@ -395,7 +395,7 @@ public class SFCakeGame : MonoBehaviour
                     go.transform.SetParent(obj);
                     yield return new WaitForSeconds(3);
                     StartCoroutine(SFAnimUtils.CloseWindow(TrailUnlockedDialog));
-                    yield break;
+                    continue;
                 }
             }
         }
@@ -403,7 +403,8 @@ public class SFCakeGame : MonoBehaviour
         // Others
         foreach (var p in _prizesWon)
         {
-            if (p.PrizeItem == SFItemType.Zonk)
+            // Unlockable prizes were added by the first loop.
+            if (p.PrizeItem == SFItemType.Zonk || shopManager.UnlockableItems.Any(delegate(SFUnlockableItem x) { return x.UnlocksWithItemType == p.PrizeItem; }))
             {
                 continue;
             }

@@ -97,7 +97,7 @@ public class SFCakePrizeTemplate : MonoBehaviour {
     }
 
     public void FadeCat(float t) {
-        Renderer[] modelRenderers = Cat.GetComponentsInChildren<Renderer>();
+        Renderer[] modelRenderers = Cat.GetComponentsInChildren<Renderer>(true);
         for (int i = 0; i < modelRenderers.Length; ++i) {
             // Renderer.material gives each renderer its own material copy, so the alpha change
             // leaves the shared material alone. RGB is forced to white.

@@ -20,6 +20,8 @@ using System.Collections;
 
         public void OnDisable()
         {
+            // Disabling stops the sound loop, so the next change may start one.
+            _soundPlaying = false;
             // Guards the unsubscribe when the event has no listeners left.
             if (SFShopManager.GetInstance().OnBalanceChangedAction != null)
             {
@@ -47,9 +49,6 @@ using System.Collections;
             }, false));
 
             StartCoroutine(SFAnimUtils.GetInstance().SquishSquash(QuantityText.transform, 0.8f, 0.2f));
-            // The flag is cleared immediately, so another change during the 0.4 s can start a
-            // second sound loop.
-            _soundPlaying = false;
         }
 
         IEnumerator PlayCountSound(float duration)
@@ -64,6 +63,8 @@ using System.Collections;
                 yield return SFAnimUtils.WaitForSeconds(crystalSound.length);
             }
 
+            // Cleared once the loop ends, so changes during it add no second loop.
+            _soundPlaying = false;
             yield break;
         }
     }

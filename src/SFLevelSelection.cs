@@ -75,6 +75,8 @@ public class SFLevelSelection : MonoBehaviour
 
 	private bool _paused;
 
+	private bool _leaving;
+
 	public void Awake()
 	{
         SFWorld.CurrentWorld = WorldIndex;
@@ -169,7 +171,7 @@ public class SFLevelSelection : MonoBehaviour
 
         if (lastUnlockedLevelIndex == -1)
         {
-            lastUnlockedLevelIndex = _levels.Length - 1;
+            lastUnlockedLevelIndex = c - 1;
         }
         if (SFWorld.CurrentLevel != -1)
         {
@@ -224,6 +226,12 @@ public class SFLevelSelection : MonoBehaviour
     /// </summary>
     public void OnBackButtonClicked(Button button)
     {
+        // Only the first back or level press leaves the screen.
+        if (_leaving)
+        {
+            return;
+        }
+        _leaving = true;
         if (button != null)
         {
             button.interactable = false;
@@ -233,6 +241,11 @@ public class SFLevelSelection : MonoBehaviour
 
     public void OnLevelButtonPressed(int index)
     {
+        if (_leaving)
+        {
+            return;
+        }
+        _leaving = true;
         SFAudioHelper.GetInstance().ChangeMusic(null);
         StartCoroutine(GoToLevel(index));
     }

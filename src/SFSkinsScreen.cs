@@ -65,8 +65,8 @@ public class SFSkinsScreen : MonoBehaviour
 
             panel.SkinImage.sprite = unlockableItem.UnlockableSprite;
 
-            // Only the active items fill these fields; if no item of a type is active, a later tap
-            // of that type dereferences null.
+            // Only the active items fill these fields; with no item of a type active, they stay
+            // null.
             if (unlockableItem.Activated && unlockableItem.UnlockableType == SFUnlockableItemType.Skin)
             {
                 ActivatedSkin = panel;
@@ -92,14 +92,20 @@ public class SFSkinsScreen : MonoBehaviour
                 {
                     // The old choice is cleared before the new one is set, so the stored Activated
                     // flags never show two of a type.
-                    ActivatedSkin.UnlockableItem.Activated = false;
-                    ActivatedSkin.Activate(false);
+                    if (ActivatedSkin != null)
+                    {
+                        ActivatedSkin.UnlockableItem.Activated = false;
+                        ActivatedSkin.Activate(false);
+                    }
                     ActivatedSkin = clickedPanel;
                 }
                 else if (clickedPanel.UnlockableItem.UnlockableType == SFUnlockableItemType.Trail)
                 {
-                    ActivatedTrail.UnlockableItem.Activated = false;
-                    ActivatedTrail.Activate(false);
+                    if (ActivatedTrail != null)
+                    {
+                        ActivatedTrail.UnlockableItem.Activated = false;
+                        ActivatedTrail.Activate(false);
+                    }
                     ActivatedTrail = clickedPanel;
                 }
 

@@ -266,9 +266,10 @@ public class SFUI : MonoBehaviour
             // _levelScore.
             _scoreUI = Mathf.RoundToInt(Mathf.Lerp(0.0f, _levelScore, _scoreCounted));
 
-            // Once the counted value passes the real score, the display sticks at _score, counting
-            // stops and the end buttons appear. After that, _canLoadLevel ends this block.
-            if (_scoreUI > _score)
+            // Once the counted value passes the real score, or the count reaches the target, the
+            // display sticks at _score, counting stops and the end buttons appear. After that,
+            // _canLoadLevel ends this block.
+            if (_scoreUI > _score || _scoreCounted >= 1)
             {
                 _scoreUI = _score;
                 Anim.SetFloat("CountSpeed", 0);

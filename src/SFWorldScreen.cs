@@ -6,6 +6,7 @@ public class SFWorldScreen : MonoBehaviour
 {
 	public SFWorldPanel WorldPanelTemplate;
     public RawImage Fader;
+    private bool _leaving;
 
 	void Start ()
 	{
@@ -43,6 +44,12 @@ public class SFWorldScreen : MonoBehaviour
     
     public void OnBackButtonClicked(Button button)
     {
+        // Only the first back press leaves the screen.
+        if(_leaving)
+        {
+            return;
+        }
+        _leaving = true;
         if(button != null)
         {
             button.interactable = false;

@@ -39,23 +39,21 @@ public class CakeGameTests : GameTest
         return won;
     }
 
+    /// <summary>Each prize won is added once, the play's 10 tokens spent.</summary>
+    static void AssertAdded(Dictionary<SFItemType, int> before, List<SFCakePrize> won)
+    {
+        foreach (var type in before.Keys)
+            Assert.Equal(before[type] + won.Where(p => p.PrizeItem == type).Sum(p => p.Quantity) - (type == SFItemType.Tokens ? 10 : 0), Amount(type));
+    }
+
     [Fact]
     public void PaidPlaysEndByTheRulesAddThePrizesAndResetTheCake()
     {
         Enter(100);
-        Dictionary<SFItemType, int> before;
-        List<SFCakePrize> won;
-        // A round that wins a skin or trail shows its dialog and adds nothing else (AwardPrizes ends
-        // there; the next test): play on until a round wins none.
-        do
-        {
-            before = Shop.Items.ToDictionary(i => i.Type, i => i.Quantity);
-            won = PlayRound();
-            Run("wait 7");
-        } while (won.Any(Unlocks));
-
-        foreach (var type in before.Keys)
-            Assert.Equal(before[type] + won.Where(p => p.PrizeItem == type).Sum(p => p.Quantity) - (type == SFItemType.Tokens ? 10 : 0), Amount(type));
+        var before = Shop.Items.ToDictionary(i => i.Type, i => i.Quantity);
+        var won = PlayRound();
+        Run("wait 10");
+        AssertAdded(before, won);
         Assert.Equal(6, Pieces());
         Assert.True(Find("PlayDialog"));
         Run("click BackButton", "wait 2");
@@ -83,13 +81,18 @@ public class CakeGameTests : GameTest
     public void TokensThatUnlockASkinOrTrailShowItsDialogAndPutItInUse()
     {
         Enter(200);
+        var before = Shop.Items.ToDictionary(i => i.Type, i => i.Quantity);
         var won = PlayRound();
-        while (!won.Any(Unlocks))
+        // A round with a new unlock (a prize is the whole unlock quantity) and another prize: the
+        // other is added as well.
+        bool Unlocking(SFCakePrize p) => Unlocks(p) && before[p.PrizeItem] == 0;
+        while (!won.Any(Unlocking) || won.All(Unlocks))
         {
-            Run("wait 7");
+            Run("wait 10");
+            before = Shop.Items.ToDictionary(i => i.Type, i => i.Quantity);
             won = PlayRound();
         }
-        var prize = won.First(Unlocks);
+        var prize = won.First(Unlocking);
         var unlockable = Shop.UnlockableItems.First(u => u.UnlocksWithItemType == prize.PrizeItem);
         Run("wait 3");
 
@@ -99,6 +102,8 @@ public class CakeGameTests : GameTest
         Assert.True(unlockable.IsUnlocked);
         Assert.True(unlockable.Activated);
         Assert.Equal(1, Shop.UnlockableItems.Count(u => u.UnlockableType == unlockable.UnlockableType && u.Activated));
+        Run("wait 10");
+        AssertAdded(before, won);
     }
 
     [Fact]

@@ -25,7 +25,7 @@ public class LevelTests : GameTest
         Assert.Same(Find("GrabPoint").transform, Player.grabbed);
         Run("drag Player -4 -2", "wait 4");
         Assert.True(Logged("catcake"));
-        Assert.Contains("Score: 5000", Show());
+        Assert.Contains("Score: 6000", Show());
         Assert.Equal(3000 + (2 * 2 - 1) * 1000, SFUI._score);
         Assert.Equal(3, Pref("level_1_1_stars"));
         Assert.Equal(1, Pref("level_1_1_finished"));

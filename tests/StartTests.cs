@@ -56,6 +56,14 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void ATileCanBeActivatedWhenNoneOfItsKindIs()
+    {
+        PlayerPrefs.SetInt("Trail_0_activated", 0);
+        Run("wait 3", "click SkinsButton", "wait 1", "click TrailTile", "wait 1");
+        Assert.True(Shop.UnlockableItems[3].Activated);
+    }
+
+    [Fact]
     public void TheActiveSkinIsWornInLevels()
     {
         Run("wait 3");
