@@ -10,6 +10,7 @@ public class CakeGameTests : GameTest
     static SFCakeGame Game => Object.FindObjectOfType<SFCakeGame>();
     static bool Unlocks(SFCakePrize p) => Shop.UnlockableItems.Any(u => u.UnlocksWithItemType == p.PrizeItem);
     static int Amount(SFItemType type) => Shop.GetItem(type).Quantity;
+    static Dictionary<SFItemType, int> Amounts() => Shop.Items.ToDictionary(i => i.Type, i => i.Quantity);
     static int Pieces() => Host.Objects().Count(g => g.name == "CakePiece" && g.activeInHierarchy);
 
     /// <summary>Enters the lottery from "main" with saved tokens.</summary>
@@ -50,7 +51,7 @@ public class CakeGameTests : GameTest
     public void PaidPlaysEndByTheRulesAddThePrizesAndResetTheCake()
     {
         Enter(100);
-        var before = Shop.Items.ToDictionary(i => i.Type, i => i.Quantity);
+        var before = Amounts();
         var won = PlayRound();
         Run("wait 10");
         AssertAdded(before, won);
@@ -81,7 +82,7 @@ public class CakeGameTests : GameTest
     public void TokensThatUnlockASkinOrTrailShowItsDialogAndPutItInUse()
     {
         Enter(200);
-        var before = Shop.Items.ToDictionary(i => i.Type, i => i.Quantity);
+        var before = Amounts();
         var won = PlayRound();
         // A round with a new unlock (a prize is the whole unlock quantity) and another prize: the
         // other is added as well.
@@ -89,7 +90,7 @@ public class CakeGameTests : GameTest
         while (!won.Any(Unlocking) || won.All(Unlocks))
         {
             Run("wait 10");
-            before = Shop.Items.ToDictionary(i => i.Type, i => i.Quantity);
+            before = Amounts();
             won = PlayRound();
         }
         var prize = won.First(Unlocking);
