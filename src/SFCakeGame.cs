@@ -355,12 +355,12 @@ public class SFCakeGame : MonoBehaviour
                     // Instantiate a skin replacer to display the skin
                     if (curGirlSkinIndex == unlockedIndex)
                     {
-                        var go = (GameObject)Instantiate(shopManager.SkinReplacers[unlockedIndex].GirlReplacerPrefab, SkinUnlockedDialog.transform, false);
+                        var go = Instantiate(shopManager.SkinReplacers[unlockedIndex].GirlReplacerPrefab, SkinUnlockedDialog.transform, false);
                         go.transform.SetParent(obj);
                     }
                     else if (curBoySkinIndex == unlockedIndex)
                     {
-                        var go = (GameObject)Instantiate(shopManager.SkinReplacers[unlockedIndex].BoyReplacerPrefab, SkinUnlockedDialog.transform, false);
+                        var go = Instantiate(shopManager.SkinReplacers[unlockedIndex].BoyReplacerPrefab, SkinUnlockedDialog.transform, false);
                         go.transform.SetParent(obj);
                     }
                     yield return new WaitForSeconds(3);
@@ -391,7 +391,7 @@ public class SFCakeGame : MonoBehaviour
                     for (int j = 0; j < children.Length; j++)
                         children[j].enabled = false;
 
-                    var go = (GameObject)Instantiate(shopManager.TrailReplacers[unlockedTrailIndex].TrailPrefab, TrailUnlockedDialog.transform, false);
+                    var go = Instantiate(shopManager.TrailReplacers[unlockedTrailIndex].TrailPrefab, TrailUnlockedDialog.transform, false);
                     go.transform.SetParent(obj);
                     yield return new WaitForSeconds(3);
                     StartCoroutine(SFAnimUtils.CloseWindow(TrailUnlockedDialog));

@@ -109,7 +109,7 @@ public class SFLevelSelection : MonoBehaviour
         {
             if (i > 0)
             {
-                Transform newLevelConnector = Instantiate(LevelConnector, LevelConnector.position, LevelConnector.rotation) as Transform;
+                Transform newLevelConnector = Instantiate(LevelConnector, LevelConnector.position, LevelConnector.rotation);
                 newLevelConnector.gameObject.SetActive(true);
                 newLevelConnector.position = LevelDummies[i].position;
                 newLevelConnector.SetParent(Bg);

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using KochavaUnity;
 
@@ -127,7 +126,7 @@ public class SFPlayer : MonoBehaviour
         // must always be activated.
         var trailItem = SFShopManager.GetInstance().UnlockableItems.FirstOrDefault(x => x.UnlockableType == SFUnlockableItemType.Trail && x.Activated);
         var trail = SFShopManager.GetInstance().Trails[trailItem.Index];
-        var tr = Instantiate(trail, transform.position, transform.rotation) as Transform;
+        var tr = Instantiate(trail, transform.position, transform.rotation);
         tr.parent = transform;
         _currentTrail = tr.GetComponent<SFTrail>();
         _currentTrail.Deactivate();
@@ -151,7 +150,7 @@ public class SFPlayer : MonoBehaviour
 
 	    if (!PhysXTail)
 	    {
-            TailParent = Instantiate(pref_tail, GrabTailParent.position, GrabTailParent.rotation) as Transform;
+            TailParent = Instantiate(pref_tail, GrabTailParent.position, GrabTailParent.rotation);
             TailParent.parent = transform;
             TailParent.GetComponent<HingeJoint2D>().connectedBody = rig;
             var tail = TailParent.GetComponent<SFTail>();
@@ -160,7 +159,7 @@ public class SFPlayer : MonoBehaviour
 	    }
 	    else
 	    {
-	        TailParent = Instantiate(PhysX_Tail, PhysX_anchor.position, PhysX_anchor.rotation) as Transform;
+	        TailParent = Instantiate(PhysX_Tail, PhysX_anchor.position, PhysX_anchor.rotation);
 	        TailParent.GetComponent<CharacterJoint>().connectedBody = PhysX_anchor;
             TailParent.parent = PhysX_anchor.transform;
             var tail = TailParent.GetComponent<SFTail>();
@@ -180,10 +179,10 @@ public class SFPlayer : MonoBehaviour
         dummy_grab_point.transform.parent = null;
         _losingTime = 0;
 
-        var ui = Instantiate(this.UI, Vector3.zero, UI.rotation) as Transform;
+        var ui = Instantiate(this.UI, Vector3.zero, UI.rotation);
         _ui = ui.GetComponent<SFUI>();
         _uiAnim = ui.GetComponent<Animator>();
-        _ui.OnConsumableActivatedAction = new UnityAction<SFItemType, bool>(OnConsumableActivated);
+        _ui.OnConsumableActivatedAction = OnConsumableActivated;
 	}
 
     void OnConsumableActivated(SFItemType ItemType, bool activated)
@@ -226,7 +225,7 @@ public class SFPlayer : MonoBehaviour
 					anim.SetTrigger("Hit");
 				}
 
-                var hit_effect = Instantiate(HitEffect, coll.contacts[0].point, HitEffect.rotation) as Transform;
+                var hit_effect = Instantiate(HitEffect, coll.contacts[0].point, HitEffect.rotation);
 				Destroy(hit_effect.gameObject, 2);
 			}
 		}
@@ -470,7 +469,7 @@ public class SFPlayer : MonoBehaviour
 
 				// Respawn tail
 				if (!PhysXTail) {
-					TailParent = (Instantiate(pref_tail, GrabTailParent.position, GrabTailParent.rotation)) as Transform;
+					TailParent = Instantiate(pref_tail, GrabTailParent.position, GrabTailParent.rotation);
 					TailParent.parent = transform;
                     TailParent.GetComponent<HingeJoint2D>().connectedBody = rig;
 
@@ -479,7 +478,7 @@ public class SFPlayer : MonoBehaviour
 					tailFills = tail.tailFills;
 				}
 				else {
-					TailParent = (Instantiate(PhysX_Tail, PhysX_anchor.position, PhysX_anchor.rotation)) as Transform;
+					TailParent = Instantiate(PhysX_Tail, PhysX_anchor.position, PhysX_anchor.rotation);
 					TailParent.GetComponent<CharacterJoint>().connectedBody = PhysX_anchor;
 					TailParent.parent = PhysX_anchor.transform;
 

@@ -32,7 +32,7 @@ public class SFSkinsScreen : MonoBehaviour
             if (unlockableItem.UnlockableType == SFUnlockableItemType.Skin)
             {
                 // Clones sit beside the template, which is hidden after the loop.
-                panel = (SFSkinPanel) GameObject.Instantiate(SkinPanelTemplate);
+                panel = GameObject.Instantiate(SkinPanelTemplate);
                 panel.transform.SetParent(SkinPanelTemplate.transform.parent, false);
 
                 var skin = SFShopManager.GetInstance().Skins[unlockableItem.Index];
@@ -42,7 +42,7 @@ public class SFSkinsScreen : MonoBehaviour
             }
             else if (unlockableItem.UnlockableType == SFUnlockableItemType.Trail)
             {
-                panel = (SFSkinPanel) GameObject.Instantiate(TrailPanelTemplate);
+                panel = GameObject.Instantiate(TrailPanelTemplate);
                 panel.transform.SetParent(TrailPanelTemplate.transform.parent, false);
             }
 

@@ -30,7 +30,7 @@ public class SFTrail : MonoBehaviour
         if (Trail)
         {
             // Each activation makes a fresh trail copy parented here, so it follows the object.
-            _tr = ((TrailRenderer)Instantiate(Trail, transform.position, transform.rotation)).gameObject;
+            _tr = Instantiate(Trail, transform.position, transform.rotation).gameObject;
             _tr.SetActive(true);
             _tr.transform.parent = this.transform;
         }

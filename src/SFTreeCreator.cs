@@ -41,17 +41,17 @@ public class SFTreeCreator : MonoBehaviour
 
         // Each piece sits on the previous piece's AttachPoint with a random tilt from -20 to 19
         // degrees, since the integer Random.Range leaves out the maximum.
-        Transform bse = Instantiate(Bases[Random.Range(0, Bases.Length)], transform.position, transform.rotation) as Transform;
+        Transform bse = Instantiate(Bases[Random.Range(0, Bases.Length)], transform.position, transform.rotation);
         bse.parent = GFX;
         bse.localEulerAngles = new Vector3(0, 0, Random.Range(-20, 20));
         SFTreeCreatorTrunk sftcBse = bse.GetComponent<SFTreeCreatorTrunk>();
 
-        Transform trunk = Instantiate(Trunks[Random.Range(0, Trunks.Length)], sftcBse.AttachPoint.position, bse.rotation) as Transform;
+        Transform trunk = Instantiate(Trunks[Random.Range(0, Trunks.Length)], sftcBse.AttachPoint.position, bse.rotation);
         trunk.parent = bse;
         trunk.localEulerAngles = new Vector3(0, 0, Random.Range(-20, 20));
         SFTreeCreatorTrunk sftcTrunk = trunk.GetComponent<SFTreeCreatorTrunk>();
 
-        Transform tip = Instantiate(Tips[Random.Range(0, Tips.Length)], sftcTrunk.AttachPoint.position, trunk.rotation) as Transform;
+        Transform tip = Instantiate(Tips[Random.Range(0, Tips.Length)], sftcTrunk.AttachPoint.position, trunk.rotation);
         tip.parent = trunk;
         tip.localEulerAngles = new Vector3(0, 0, Random.Range(-20, 20));
         SFTreeCreatorTrunk sftcTip = tip.GetComponent<SFTreeCreatorTrunk>();
@@ -101,7 +101,7 @@ public class SFTreeCreator : MonoBehaviour
 
             Transform trans = BranchPoint[randomPosAux];
 
-            _branchesA[i] = Instantiate(BranchesA[Random.Range(0, BranchesA.Length)], trans.position, trans.rotation) as Transform;
+            _branchesA[i] = Instantiate(BranchesA[Random.Range(0, BranchesA.Length)], trans.position, trans.rotation);
             // Branch size follows the connector's own x scale, varied by 0.8 to 1.2.
             float scale = BranchPoint[randomPosAux].localScale.x * Random.Range(0.8f, 1.2f);
             _branchesA[i].localScale = new Vector3(scale, scale, scale);
@@ -157,7 +157,7 @@ public class SFTreeCreator : MonoBehaviour
 
                 Transform tempBranch = sftcBranch.Branches[tempBranchRandom];
 
-                Transform a = Instantiate(BranchesA[Random.Range(0, BranchesA.Length)], tempBranch.position, tempBranch.rotation) as Transform;
+                Transform a = Instantiate(BranchesA[Random.Range(0, BranchesA.Length)], tempBranch.position, tempBranch.rotation);
                 a.parent = parentBranch;
 
                 // Sub-branch size is parent scale times point scale times 0.8 to 1, divided by 3.
@@ -188,7 +188,7 @@ public class SFTreeCreator : MonoBehaviour
         {
             Transform tempBranch = sftcBranch.Branches[0];
 
-            Transform l = Instantiate(Leaves[Random.Range(0, Leaves.Length)], tempBranch.position, Quaternion.identity) as Transform;
+            Transform l = Instantiate(Leaves[Random.Range(0, Leaves.Length)], tempBranch.position, Quaternion.identity);
             float scale = Random.Range(0.8f, 1);
             l.localScale = new Vector3(scale, scale, scale);
             l.parent = parentBranch;
@@ -205,7 +205,7 @@ public class SFTreeCreator : MonoBehaviour
         {
             Transform tempBranch = sftcBranch.Branches[0];
 
-            Transform l = Instantiate(LeavesBig[Random.Range(0, LeavesBig.Length)], tempBranch.position, Quaternion.identity) as Transform;
+            Transform l = Instantiate(LeavesBig[Random.Range(0, LeavesBig.Length)], tempBranch.position, Quaternion.identity);
             float scale = Random.Range(0.8f, 1);
             l.localScale = new Vector3(scale, scale, scale);
             l.parent = parentBranch;

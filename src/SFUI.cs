@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Linq;
 
@@ -122,7 +121,7 @@ public class SFUI : MonoBehaviour
         {
             // One marker is cloned per grab point before the template is hidden. Clones copy the
             // template's active state, so they stay visible.
-            GameObject go = Instantiate(MapGpoint.gameObject, MapGpoint.position, MapGpoint.rotation) as GameObject;
+            GameObject go = Instantiate(MapGpoint.gameObject, MapGpoint.position, MapGpoint.rotation);
             RectTransform trans = go.GetComponent<RectTransform>();
             trans.SetParent(MapGpoint.parent);
 
@@ -347,7 +346,7 @@ public class SFUI : MonoBehaviour
 
     public void SpawnParticle()
     {
-        var go = Instantiate(UiParticle, UiParticle.position, UiParticle.rotation) as Transform;
+        var go = Instantiate(UiParticle, UiParticle.position, UiParticle.rotation);
         go.SetParent(EndLevel);
         go.gameObject.SetActive(true);
     }
@@ -582,10 +581,10 @@ public class SFUI : MonoBehaviour
         // The fader is hidden during the fade and turned back on once the same delay has passed.
         FaderObject.SetActive(false);
 
-        StartCoroutine(SFAnimUtils.Interpolate(delay, new Action<float>(x =>
+        StartCoroutine(SFAnimUtils.Interpolate(delay, x =>
         {
             UiCanvasGroup.alpha = x;
-        }), !show));
+        }, !show));
 
         SFAnimUtils.GetInstance().ExecuteDelayed(() => FaderObject.SetActive(true), delay);
     }
