@@ -244,9 +244,9 @@ public class SFCakeGame : MonoBehaviour
                 if (!prizeTemplate.HasAppeared())
                 {
                     var piece = CakePieces[i];
-                    var img2 = piece.GetComponentInChildren<Image>();
+                    var pieceImage = piece.GetComponentInChildren<Image>();
                     StartCoroutine(SFAnimUtils.Interpolate(0.5f, (t) =>
-                        img2.color = new Color(1, 1, 1, 0 + t), false));
+                        pieceImage.color = new Color(1, 1, 1, 0 + t), false));
                     prizeTemplate.Appear();
                 }
             }

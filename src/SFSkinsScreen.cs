@@ -47,10 +47,10 @@ public class SFSkinsScreen : MonoBehaviour
             }
 
             // Progress is capped at the target, e.g. 7 tokens for a 5-token unlock shows 5/5.
-            int itemQuanity = SFShopManager.GetInstance().GetItem(unlockableItem.UnlocksWithItemType).Quantity;
-            if (itemQuanity > unlockableItem.UnlockQuantity)
+            int itemQuantity = SFShopManager.GetInstance().GetItem(unlockableItem.UnlocksWithItemType).Quantity;
+            if (itemQuantity > unlockableItem.UnlockQuantity)
             {
-                itemQuanity = unlockableItem.UnlockQuantity;
+                itemQuantity = unlockableItem.UnlockQuantity;
             }
 
             // Items that need no tokens show no counter.
@@ -60,7 +60,7 @@ public class SFSkinsScreen : MonoBehaviour
             }
             else
             {
-                panel.TokenQuantityText.text = itemQuanity + "/" + unlockableItem.UnlockQuantity;
+                panel.TokenQuantityText.text = itemQuantity + "/" + unlockableItem.UnlockQuantity;
             }
 
             panel.SkinImage.sprite = unlockableItem.UnlockableSprite;

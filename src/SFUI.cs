@@ -61,7 +61,7 @@ public class SFUI : MonoBehaviour
 
     public static int _score = 0;
     public static int _timesGrabbed = 0;
-    private int _tG = 0;
+    private int _shownTimesGrabbed = 0;
 
     private bool _paused;
 
@@ -283,9 +283,9 @@ public class SFUI : MonoBehaviour
             ScoreText.text = "" + _scoreUI;
         }
 
-        // The counter only refreshes when the grab count changed since the last frame. _tG
-        // remembers the last value shown.
-        if (_timesGrabbed != _tG && _timesGrabbed > 0)
+        // The counter only refreshes when the grab count changed since the last frame.
+        // _shownTimesGrabbed remembers the last value shown.
+        if (_timesGrabbed != _shownTimesGrabbed && _timesGrabbed > 0)
         {
 
             // Grabs beyond the allowance show as 0, never negative.
@@ -297,7 +297,7 @@ public class SFUI : MonoBehaviour
             {
                 GrabText.text = "" + (grab - _timesGrabbed);
             }
-            _tG = _timesGrabbed;
+            _shownTimesGrabbed = _timesGrabbed;
 
             Anim.SetTrigger("OnGrab");
         }
@@ -308,12 +308,12 @@ public class SFUI : MonoBehaviour
     {
         // Bonus is 1000 per grab saved against twice the allowance, floored at 0. With grab = 3
         // and 4 grabs used, that is (6 - 4) * 1000 = 2000. With 7 or more grabs it adds nothing.
-        int _score2 = ((grab * 2) - _timesGrabbed);
-        if (_score2 < 0)
+        int bonusGrabs = ((grab * 2) - _timesGrabbed);
+        if (bonusGrabs < 0)
         {
-            _score2 = 0;
+            bonusGrabs = 0;
         }
-        _score += _score2 * 1000;
+        _score += bonusGrabs * 1000;
         won = true;
     }
 
