@@ -483,9 +483,8 @@ public class SFCakeGame : MonoBehaviour
     {
         int itemCount = 15;
         int[] items = new int[itemCount];
-        // Index 1 is used as the coin slot, so SFItemType value 1 is taken to be the currency
-        // spent per round.
-        int coins = 1;
+        // The Tokens slot holds the currency spent per round.
+        int coins = (int)SFItemType.Tokens;
         items[coins] = startCoins;
 
         int[] unlockRounds = new int[items.Length];

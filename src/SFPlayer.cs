@@ -865,7 +865,7 @@ public class SFPlayer : MonoBehaviour
         {
             var dif = transform.position - _lastGrabPoint.transform.position;
             dif.Normalize();
-            float angle = Mathf.Atan2(dif.y, dif.x)*57.29578f;
+            float angle = Mathf.Atan2(dif.y, dif.x) * Mathf.Rad2Deg;
             if (first)
             {
                 lastAngle = angle;
