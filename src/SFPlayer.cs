@@ -495,7 +495,7 @@ public class SFPlayer : MonoBehaviour
 				GrabJoint.enabled = false;
 
                 if (EatTime + 2 < Time.time) {
-					anim.SetInteger("Expression", (-1));
+					anim.SetInteger("Expression", -1);
 				}
 
 				grabcol.enabled = false;
@@ -508,7 +508,6 @@ public class SFPlayer : MonoBehaviour
 					anim.SetTrigger("Jump");
 				}
 
-				float sp = rig.velocity.magnitude;
 				// Launch speed is set directly to 30 times power along the current direction,
 				// replacing whatever speed the release force built up; power 0.5 gives speed 15.
 				rig.velocity = rig.velocity.normalized * 30 * power;

@@ -111,12 +111,12 @@ public class SFStartScreen : MonoBehaviour
     /// </summary>
     public void OnLotteryButtonClicked(Button button)
     {
-        if (button != null) button.interactable = false; ;
+        if (button != null) button.interactable = false;
 
         SFAnimUtils.GetInstance().StartCoroutine(
             SFAnimUtils.GetInstance().FadeScreen(Fader, () =>
             {
-                if (button != null) button.interactable = true; ;
+                if (button != null) button.interactable = true;
                 SFLevelLoader.Instance.LoadLevel("CakeGame");
             }, 0.5f, false)
         );
